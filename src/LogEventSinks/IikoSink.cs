@@ -1,0 +1,43 @@
+using Resto.Front.Api;
+using Serilog.Core;
+using Serilog.Events;
+using System;
+
+namespace Plugin.LogEventSinks
+{
+    public class IikoSink : ILogEventSink
+    {
+        private readonly IFormatProvider _formatProvider;
+
+        public IikoSink(IFormatProvider formatProvider)
+        {
+            _formatProvider = formatProvider;
+        }
+
+        /// <summary>
+        /// Error goes to Error, Information to Info; every other level, including Debug and Fatal,
+        /// goes to Warn.
+        /// </summary>
+        public void Emit(LogEvent logEvent)
+        {
+            string source = logEvent.RenderMessage(_formatProvider);
+            // The exception is passed only for Error events; on other levels it is dropped.
+            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            {
+                PluginContext.Log.Error(source, logEvent.Exception);
+            }
+            else if (logEvent.Level == LogEventLevel.Error)
+            {
+                PluginContext.Log.Error(source);
+            }
+            else if (logEvent.Level == LogEventLevel.Information)
+            {
+                PluginContext.Log.Info(source);
+            }
+            else
+            {
+                PluginContext.Log.Warn(source);
+            }
+        }
+    }
+}
