@@ -11,8 +11,8 @@ namespace Awesome.Iiko.ViewSession
 
         public static void Initialize()
         {
-            var stop = stopping = new ManualResetEventSlim();
-            thread = new Thread(() => stop.Wait()) { IsBackground = true, Name = "ViewSession" };
+            stopping = new ManualResetEventSlim();
+            thread = new Thread(stopping.Wait) { IsBackground = true, Name = "ViewSession" };
             thread.Start();
         }
 
