@@ -82,9 +82,9 @@ namespace Plugin.Tests
                 Log.Error(new InvalidOperationException("boom"), "error {Number}", 1);
                 Log.Error("error");
                 Log.Information("info");
-                Log.Fatal("fatal");
+                Log.Fatal(new InvalidOperationException("down"), "fatal");
             }
-            Assert.Equal(new[] { "Error: error 1 | boom", "Error: error", "Info: info", "Warn: fatal" }, log.GetRange(0, 4));
+            Assert.Equal(new[] { "Error: error 1 | boom", "Error: error", "Info: info", "Error: fatal | down" }, log.GetRange(0, 4));
 
             log.Clear();
             new LoggerConfiguration().WriteTo.IikoSink(new NumberFormatInfo { NumberDecimalSeparator = "," })

@@ -15,18 +15,18 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Error goes to Error, Information to Info; every other level, including Debug and Fatal,
+        /// Error and Fatal go to Error, Information to Info; every other level, including Debug,
         /// goes to Warn.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             string source = logEvent.RenderMessage(_formatProvider);
-            // The exception is passed only for Error events; on other levels it is dropped.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // The exception is passed only for Error and Fatal; on other levels it is dropped.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(source, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(source);
             }
