@@ -91,9 +91,9 @@ namespace Plugin
             var terminal = PluginContext.Operations.GetHostTerminal();
             item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
             item.DefaultTags.Add("TerminalName", terminal.Name);
-            var restorant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restorant.Name);
-            item.DefaultTags.Add("DepartmentCode", restorant.DepartmentCode);
+            var restaurant = PluginContext.Operations.GetHostRestaurant();
+            item.DefaultTags.Add("RestaurantName", restaurant.Name);
+            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
         }
 
         /// <summary>
