@@ -20,23 +20,23 @@ namespace Plugin.LogEventSinks
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
-            string source = logEvent.RenderMessage(_formatProvider);
+            string message = logEvent.RenderMessage(_formatProvider);
             // The exception is passed only for Error and Fatal; on other levels it is dropped.
             if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
-                PluginContext.Log.Error(source, logEvent.Exception);
+                PluginContext.Log.Error(message, logEvent.Exception);
             }
             else if (logEvent.Level >= LogEventLevel.Error)
             {
-                PluginContext.Log.Error(source);
+                PluginContext.Log.Error(message);
             }
             else if (logEvent.Level == LogEventLevel.Information)
             {
-                PluginContext.Log.Info(source);
+                PluginContext.Log.Info(message);
             }
             else
             {
-                PluginContext.Log.Warn(source);
+                PluginContext.Log.Warn(message);
             }
         }
     }
